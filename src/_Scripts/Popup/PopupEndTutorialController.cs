@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Assets._Scripts.Popup
+{
+    /// <summary>
+    /// The popup shown when the tutorial ends.
+    /// </summary>
+    public class PopupEndTutorialController : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,189 @@
+// Stands in for the Google Play plugin's saved games: GooglePlaySavedGamesManager and the GP_Snapshot* types.
+using System;
+using System.Collections.Generic;
+using SA.Pattern;
+using UnityEngine;
+
+/// <summary>
+/// Keeps snapshots by name (title, description, timestamp). A load lists them and then raises any
+/// conflicts the host queued.
+/// </summary>
+public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager>
+{
+    public static event Action<GooglePlayResult> ActionAvailableGameSavesLoaded;
+    public static event Action<GP_SnapshotConflict> ActionConflict;
+    public static event Action<GP_SpanshotLoadResult> ActionGameSaveResult;
+    public static event Action<GP_DeleteSnapshotResult> ActionGameSaveRemoved;
+
+    private readonly List<GP_Snapshot> _snapshots = new List<GP_Snapshot>();
+    private readonly List<GP_SnapshotConflict> _pendingConflicts = new List<GP_SnapshotConflict>();
+    private readonly List<GP_SnapshotMeta> _availableGameSaves = new List<GP_SnapshotMeta>();
+
+    static GooglePlaySavedGamesManager()
+    {
+        StandIn.Resetting += () =>
+        {
+            ActionAvailableGameSavesLoaded = null;
+            ActionConflict = null;
+            ActionGameSaveResult = null;
+            ActionGameSaveRemoved = null;
+        };
+    }
+
+    /// <summary>The snapshots listed by the last LoadAvailableSavedGames (not changed by later saves or deletes).</summary>
+    public List<GP_SnapshotMeta> AvailableGameSaves
+    {
+        get { return _availableGameSaves; }
+    }
+
+    /// <summary>Host/test hook: the stored snapshots, as the server holds them now.</summary>
+    public IReadOnlyList<GP_Snapshot> StoredSnapshots
+    {
+        get { return _snapshots; }
+    }
+
+    /// <summary>
+    /// Host/test hook: the next LoadAvailableSavedGames raises ActionConflict with these two versions;
+    /// the one passed to Resolve is stored under its title.
+    /// </summary>
+    public void AddConflict(GP_Snapshot snapshot, GP_Snapshot conflictingSnapshot)
+    {
+        _pendingConflicts.Add(new GP_SnapshotConflict(snapshot, conflictingSnapshot));
+    }
+
+    public void ShowSavedGamesUI(string title, int maxNumberOfSavedGamesToShow, bool allowAddButton, bool allowDelete)
+    {
+        StandIn.Log("GooglePlay", "ShowSavedGamesUI \"" + title + "\" max " + maxNumberOfSavedGamesToShow
+            + " add " + allowAddButton + " delete " + allowDelete + " (" + _snapshots.Count + " saves)");
+    }
+
+    /// <summary>Lists the stored snapshots, raises ActionAvailableGameSavesLoaded, then the queued conflicts.</summary>
+    public void LoadAvailableSavedGames()
+    {
+        _availableGameSaves.Clear();
+        foreach (GP_Snapshot snapshot in _snapshots)
+        {
+            _availableGameSaves.Add(snapshot.meta);
+        }
+        StandIn.Log("GooglePlay", "LoadAvailableSavedGames -> " + _availableGameSaves.Count + " saves, "
+            + _pendingConflicts.Count + " conflicts");
+        if (null != ActionAvailableGameSavesLoaded)
+        {
+            ActionAvailableGameSavesLoaded(new GooglePlayResult(GP_GamesStatusCodes.STATUS_OK));
+        }
+
+        List<GP_SnapshotConflict> conflicts = new List<GP_SnapshotConflict>(_pendingConflicts);
+        _pendingConflicts.Clear();
+        foreach (GP_SnapshotConflict conflict in conflicts)
+        {
+            if (null != ActionConflict)
+            {
+                ActionConflict(conflict);
+            }
+        }
+    }
+
+    /// <summary>Stores (or replaces) the snapshot with this name and raises ActionGameSaveResult.</summary>
+    public void CreateNewSnapshot(string name, string description, Texture2D coverImage, string spanshotData, long PlayedTime)
+    {
+        GP_Snapshot snapshot = new GP_Snapshot(name, description, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+        snapshot.stringData = spanshotData;
+        Store(snapshot);
+        StandIn.Log("GooglePlay", "CreateNewSnapshot " + name + " \"" + description + "\" played " + PlayedTime + " s");
+        if (null != ActionGameSaveResult)
+        {
+            ActionGameSaveResult(new GP_SpanshotLoadResult(snapshot));
+        }
+    }
+
+    /// <summary>Removes the snapshot with this name and raises ActionGameSaveRemoved.</summary>
+    public void DeleteSpanshotByName(string name)
+    {
+        int removed = _snapshots.RemoveAll(s => s.meta.Title == name);
+        StandIn.Log("GooglePlay", "DeleteSpanshotByName " + name + (0 < removed ? string.Empty : " (none stored)"));
+        if (null != ActionGameSaveRemoved)
+        {
+            ActionGameSaveRemoved(new GP_DeleteSnapshotResult());
+        }
+    }
+
+    /// <summary>Puts a snapshot in place of any stored one with the same title.</summary>
+    internal void Store(GP_Snapshot snapshot)
+    {
+        _snapshots.RemoveAll(s => s.meta.Title == snapshot.meta.Title);
+        _snapshots.Add(snapshot);
+    }
+}
+
+/// <summary>Title, description and last-modified time (Unix milliseconds) of a snapshot.</summary>
+public class GP_SnapshotMeta
+{
+    public GP_SnapshotMeta(string title, string description, long lastModifiedTimestamp)
+    {
+        Title = title;
+        Description = description;
+        LastModifiedTimestamp = lastModifiedTimestamp;
+    }
+
+    public string Title { get; private set; }
+
+    public string Description { get; private set; }
+
+    public long LastModifiedTimestamp { get; private set; }
+}
+
+/// <summary>A saved game: its meta and the data it was saved with.</summary>
+public class GP_Snapshot
+{
+    public GP_Snapshot(string title, string description, long lastModifiedTimestamp)
+    {
+        meta = new GP_SnapshotMeta(title, description, lastModifiedTimestamp);
+    }
+
+    public GP_SnapshotMeta meta { get; private set; }
+
+    /// <summary>The data string given to CreateNewSnapshot (null for snapshots made by the host).</summary>
+    public string stringData { get; internal set; }
+}
+
+/// <summary>Two versions of one snapshot; Resolve stores the chosen one.</summary>
+public class GP_SnapshotConflict
+{
+    public GP_SnapshotConflict(GP_Snapshot snapshot, GP_Snapshot conflictingSnapshot)
+    {
+        Snapshot = snapshot;
+        ConflictingSnapshot = conflictingSnapshot;
+    }
+
+    public GP_Snapshot Snapshot { get; private set; }
+
+    public GP_Snapshot ConflictingSnapshot { get; private set; }
+
+    public void Resolve(GP_Snapshot snapshot)
+    {
+        StandIn.Log("GooglePlay", "Conflict Resolve " + snapshot.meta.Title + " -> "
+            + (snapshot == Snapshot ? "snapshot" : "conflicting snapshot") + " (" + snapshot.meta.LastModifiedTimestamp + ")");
+        GooglePlaySavedGamesManager.Instance.Store(snapshot);
+    }
+}
+
+/// <summary>Outcome of a snapshot save.</summary>
+public class GP_SpanshotLoadResult : GooglePlayResult
+{
+    public GP_SpanshotLoadResult(GP_Snapshot snapshot)
+        : base(GP_GamesStatusCodes.STATUS_OK)
+    {
+        Snapshot = snapshot;
+    }
+
+    public GP_Snapshot Snapshot { get; private set; }
+}
+
+/// <summary>Outcome of a snapshot delete.</summary>
+public class GP_DeleteSnapshotResult : GooglePlayResult
+{
+    public GP_DeleteSnapshotResult()
+        : base(GP_GamesStatusCodes.STATUS_OK)
+    {
+    }
+}
