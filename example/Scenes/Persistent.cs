@@ -52,7 +52,7 @@ namespace Example.Scenes
             Add<TestPopupController>(tester);
             Add<TesterController>(tester);
             BuildLoadingScreen();
-            Add<PopupController>(Make("PopupController"));
+            Popups.Build();
         }
 
         private static void BuildLoadingScreen()

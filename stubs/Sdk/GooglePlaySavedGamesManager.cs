@@ -84,12 +84,12 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
     }
 
     /// <summary>Stores (or replaces) the snapshot with this name and raises ActionGameSaveResult.</summary>
-    public void CreateNewSnapshot(string name, string description, Texture2D coverImage, string spanshotData, long PlayedTime)
+    public void CreateNewSnapshot(string name, string description, Texture2D coverImage, string snapshotData, long playedTime)
     {
         GP_Snapshot snapshot = new GP_Snapshot(name, description, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
-        snapshot.stringData = spanshotData;
+        snapshot.stringData = snapshotData;
         Store(snapshot);
-        StandIn.Log("GooglePlay", "CreateNewSnapshot " + name + " \"" + description + "\" played " + PlayedTime + " s");
+        StandIn.Log("GooglePlay", "CreateNewSnapshot " + name + " \"" + description + "\" played " + playedTime + " s");
         if (null != ActionGameSaveResult)
         {
             ActionGameSaveResult(new GP_SpanshotLoadResult(snapshot));
