@@ -11,10 +11,14 @@ namespace Tests
     /// </summary>
     public sealed class Game : IDisposable
     {
-        private readonly string _prefsFile = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".prefs");
+        private readonly string _prefsFile;
+        private readonly bool _ownsFile;
 
-        public Game(bool start = true)
+        /// <summary>A game on a PlayerPrefs file of its own, or on the one given, which it then leaves.</summary>
+        public Game(bool start = true, string prefsFile = null)
         {
+            _ownsFile = null == prefsFile;
+            _prefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".prefs");
             Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _prefsFile);
             EngineHost.Reset();
             if (start)
@@ -39,7 +43,10 @@ namespace Tests
 
         public void Dispose()
         {
-            File.Delete(_prefsFile);
+            if (_ownsFile)
+            {
+                File.Delete(_prefsFile);
+            }
         }
     }
 }

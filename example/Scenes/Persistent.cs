@@ -1,3 +1,4 @@
+using System.Reflection;
 using Assets._Scripts;
 using Assets._Scripts.Control;
 using Assets._Scripts.Data;
@@ -19,6 +20,7 @@ namespace Example.Scenes
     {
         public static void Build()
         {
+            // Controllers that don't keep themselves across scene loads live under the persistent GeneralController.
             var general = Make("GeneralController");
             Add<GeneralController>(general, ("_text", Text("DebugText", general.transform)));
             Add<ApplicationController>(Make("ApplicationController"),
@@ -26,12 +28,12 @@ namespace Example.Scenes
                 ("_isPremiumVersionAvailable", true), ("_isPurchaseAvailable", true), ("_isPurchaseUnlockKeyAvailable", true));
             Add<UserData>(Make("UserData"));
             Add<NativesController>(Make("NativesController"));
-            Add<AchievementsController>(Make("AchievementsController"));
-            Add<LeaderboardController>(Make("LeaderboardController"));
+            Add<AchievementsController>(Make("AchievementsController", general.transform));
+            Add<LeaderboardController>(Make("LeaderboardController", general.transform));
             Add<WizzoController>(Make("WizzoController"));
-            Add<GooglePlaySaveController>(Make("GooglePlaySaveController"));
-            Add<ICloudSaveController>(Make("ICloudSaveController"));
-            Add<InAppPurchaseController>(Make("InAppPurchaseController"));
+            Add<GooglePlaySaveController>(Make("GooglePlaySaveController", general.transform));
+            Add<ICloudSaveController>(Make("ICloudSaveController", general.transform));
+            Add<InAppPurchaseController>(Make("InAppPurchaseController", general.transform));
             Add<EconomyController>(Make("EconomyController"), ("_firstCompleteReward", 10), ("_replayCompleteReward", 2));
             Add<AnalyticsController>(Make("AnalyticsController"));
             Add<AdController>(Make("AdController"), ("_publisherId", "example-publisher"), ("_attemptCountForAd", 3), ("_dieCountForVideo", 2));
@@ -53,6 +55,23 @@ namespace Example.Scenes
             Add<TesterController>(tester);
             BuildLoadingScreen();
             Popups.Build();
+        }
+
+        /// <summary>The store's id of a product, as the store class declares it.</summary>
+        public static string ProductId(string constName)
+        {
+            return (string)typeof(IosInAppPurchase).GetField(constName, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+
+        /// <summary>What the store server sells: the five products and their prices.</summary>
+        private static void BuildStoreProducts()
+        {
+            var store = IOSInAppPurchaseManager.Instance;
+            store.AddProduct(ProductId("RemoveAdsId"), "USD", 2990000);
+            store.AddProduct(ProductId("UnlockLevelKeyId"), "USD", 990000);
+            store.AddProduct(ProductId("CoinsPack1Id"), "USD", 990000);
+            store.AddProduct(ProductId("CoinsPack2Id"), "USD", 1990000);
+            store.AddProduct(ProductId("CoinsPack3Id"), "USD", 4990000);
         }
 
         private static void BuildLoadingScreen()
