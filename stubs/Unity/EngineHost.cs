@@ -52,14 +52,21 @@ namespace UnityEngine
             {
                 _building--;
             }
-            if (0 == _building)
+            FlushAwake();
+        }
+
+        /// <summary>Wakes what a finished build or instantiation made.</summary>
+        private static void FlushAwake()
+        {
+            if (0 != _building)
             {
-                var pending = _pendingAwake.ToList();
-                _pendingAwake.Clear();
-                foreach (var b in pending)
-                {
-                    TryAwake(b);
-                }
+                return;
+            }
+            var pending = _pendingAwake.ToList();
+            _pendingAwake.Clear();
+            foreach (var b in pending)
+            {
+                TryAwake(b);
             }
         }
 
@@ -374,15 +381,7 @@ namespace UnityEngine
             {
                 _building--;
             }
-            if (0 == _building)
-            {
-                var pending = _pendingAwake.ToList();
-                _pendingAwake.Clear();
-                foreach (var b in pending)
-                {
-                    TryAwake(b);
-                }
-            }
+            FlushAwake();
             return original is Component ? map[original] : copy;
         }
 
