@@ -69,6 +69,11 @@ namespace DG.Tweening
             return matching.Count;
         }
 
+        internal static int Kill(object target)
+        {
+            return _tweens.RemoveAll(t => ReferenceEquals(t.Target, target));
+        }
+
         internal static void Clear()
         {
             _tweens.Clear();
@@ -166,6 +171,11 @@ namespace DG.Tweening
         public static int DOPause(this Material target)
         {
             return DOTween.SetPaused(target, true);
+        }
+
+        public static int DOKill(this Component target)
+        {
+            return DOTween.Kill(target);
         }
 
         public static int DOPlay(this Component target)

@@ -871,7 +871,7 @@ namespace Assets._Scripts
             }
         }
 
-        private void PauseGame()
+        public void PauseGame()
         {
             if (_isGamePlaying)
             {
