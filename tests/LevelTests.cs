@@ -1,0 +1,103 @@
+using Assets._Scripts;
+using Assets._Scripts.Data;
+using Assets._Scripts.Level;
+using Assets._Scripts.Player;
+using Assets._Scripts.Popup;
+using Spine.Unity;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The level in GameScene: start, scrolling, a hit, a restart, the exit, the obstacle sounds.
+    /// </summary>
+    public class LevelTests
+    {
+        private static Transform Half(string name)
+        {
+            return Game.Find<LevelProperties>().transform.Find(name);
+        }
+
+        private static string Output(Game game, params string[] commands)
+        {
+            var previous = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                game.Run(commands);
+            }
+            finally
+            {
+                Console.SetOut(previous);
+            }
+            return output.ToString();
+        }
+
+        [Fact]
+        public void TheFirstPressStartsTheLevelAndEachHalfScrollsAlongItsSideAtTheLevelSpeed()
+        {
+            using var game = PlayerTests.Play(1, 3);
+            game.Run("frames 30");
+            Assert.Equal(0f, Half("Up").localPosition.x);
+            game.Run("press ButtonLeft");
+            Assert.Equal(1, Game.Find<UserData>().GetLevelAttemptCount(1, 3));
+            Assert.Equal(0, Game.Find<PlayerController>().JumpCount);
+            game.Run("frames 60");
+            Assert.Equal(-10.0, Half("Up").localPosition.x, 3);
+            Assert.Equal(10.0, Half("Down").localPosition.x, 3);
+        }
+
+        [Fact]
+        public void AHitEndsTheRunAtItsPercentAndTheNextRunReachesTheExit()
+        {
+            using var game = PlayerTests.Play(1, 2);
+            var userData = Game.Find<UserData>();
+            var levels = Game.Find<LevelController>();
+            game.Run("press ButtonLeft", "frames 130");
+            Assert.Equal(35f, levels.LevelSize);
+            Assert.Equal(42, levels.PassDistancePercent(Game.Find<PlayerController>().ActorHitedObsyacleLocalPosition));
+            Assert.Equal((42, 15f), (userData.GetLevelPassedDistancePercent(1, 2), userData.GetLevelPassedDistance(1, 2)));
+            game.Run("frames 100");
+            Assert.Equal("PopupRevive", Game.Find<PopupController>().CurrentPopup().name);
+
+            game.Run("press ButtonClose", "frames 30", "press ButtonRestart", "frames 130", "press ButtonLeft", "frames 95",
+                "key Jump", "frames 50", "press ButtonRight", "frames 100");
+            Assert.Equal((2, 1, 100), (userData.GetLevelAttemptCount(1, 2), userData.GetLevelDieCount(1, 2), userData.GetLevelPassedDistancePercent(1, 2)));
+        }
+
+        [Fact]
+        public void ARestartedLevelPlaysLikeTheFirstTry()
+        {
+            using var game = PlayerTests.Play(1, 1);
+            var players = Game.Find<PlayerController>();
+            var switcher = GameObject.FindGameObjectsWithTag("Switcher")[0];
+            game.Run("press ButtonRight", "frames 100");
+            Assert.Equal(Mode.AsyncSeparatePlayerState, players.State);
+            Assert.False(switcher.GetComponent<Collider2D>().enabled);
+
+            game.Run("press ButtonPause");
+            Game.Find<GameController>().RestartLevel();
+            game.Run("frames 130");
+            Assert.Equal(Mode.DefaultPlayerState, players.State);
+            Assert.Equal(0f, Half("Up").localPosition.x);
+            Assert.True(switcher.GetComponentInChildren<SkeletonAnimation>().gameObject.activeSelf);
+            game.Run("press ButtonRight", "frames 100");
+            Assert.Equal(Mode.AsyncSeparatePlayerState, players.State);
+        }
+
+        [Fact]
+        public void ObstacleSoundsPlayOnSightAndOnPassOnlyWhileSoundIsOn()
+        {
+            using var game = PlayerTests.Play(1, 3, userData => userData.IsSoundOn = false);
+            Assert.DoesNotContain("plays once", Output(game, "press ButtonLeft", "frames 250"));
+
+            Game.Find<UserData>().IsSoundOn = true;
+            Game.Find<GameController>().RestartLevel();
+            game.Run("frames 130");
+            Assert.Matches("plays once Bat\r?\n.*plays once Spider\r?\n", Output(game, "press ButtonLeft", "frames 60"));
+            Assert.Contains("plays once Fire", Output(game, "frames 100"));
+        }
+    }
+}
