@@ -79,6 +79,9 @@ namespace Example
                 case "state":
                     PrintState();
                     break;
+                case "platform":
+                    Application.platform = Enum.Parse<RuntimePlatform>(argument);
+                    break;
                 case "quit":
                     EngineHost.SendApplicationQuit();
                     return false;
@@ -105,6 +108,8 @@ namespace Example
         private static void PrintState()
         {
             Console.WriteLine("scene " + EngineHost.ActiveScene + ", timeScale " + Time.timeScale);
+            IntroScene.PrintButtons();
+            Console.WriteLine("GUI label " + GUI.LastLabel);
             try
             {
                 var popups = Object.FindObjectOfType<PopupController>();
@@ -126,6 +131,7 @@ namespace Example
                 {
                     Console.WriteLine("  " + actor.tag + " in " + actor.transform.parent.name + " at " + actor.transform.localPosition + ", scale " + actor.transform.localScale);
                 }
+                GameScene.PrintLevel();
             }
             catch (Exception e)
             {

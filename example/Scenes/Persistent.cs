@@ -33,7 +33,8 @@ namespace Example.Scenes
             Add<WizzoController>(Make("WizzoController"));
             Add<GooglePlaySaveController>(Make("GooglePlaySaveController", general.transform));
             Add<ICloudSaveController>(Make("ICloudSaveController", general.transform));
-            Add<InAppPurchaseController>(Make("InAppPurchaseController", general.transform));
+            Add<InAppPurchaseController>(Make("InAppPurchaseController", general.transform), ("_unlockKeyProductId", ProductId("UnlockLevelKeyId")));
+            BuildStoreProducts();
             Add<EconomyController>(Make("EconomyController"), ("_firstCompleteReward", 10), ("_replayCompleteReward", 2));
             Add<AnalyticsController>(Make("AnalyticsController"));
             Add<AdController>(Make("AdController"), ("_publisherId", "example-publisher"), ("_attemptCountForAd", 3), ("_dieCountForVideo", 2));
@@ -51,7 +52,7 @@ namespace Example.Scenes
             Add<GesturesController>(Make("GesturesController"), ("_minDelta", 20f));
             Add<FPSDisplay>(Make("FPSDisplay"));
             var tester = Make("Tester");
-            Add<TestPopupController>(tester);
+            Button("ButtonTestPopup", tester.transform, Add<TestPopupController>(tester).Show);
             Add<TesterController>(tester);
             BuildLoadingScreen();
             Popups.Build();

@@ -81,7 +81,8 @@ public class GooglePlayManager : Singleton<GooglePlayManager>
             achievement.CurrentSteps = achievement.TotalSteps;
         }
         StandIn.Log("GooglePlay", "UnlockAchievementById " + achievementId);
-        RaiseUpdated(achievementId, GP_GamesStatusCodes.STATUS_ACHIEVEMENT_UNLOCKED);
+        // STATUS_ACHIEVEMENT_UNLOCKED answers only an increment that unlocked its achievement.
+        RaiseUpdated(achievementId, GP_GamesStatusCodes.STATUS_OK);
     }
 
     /// <summary>Adds steps; unlocks when a registered total is reached.</summary>
