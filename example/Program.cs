@@ -79,6 +79,10 @@ namespace Example
                 case "state":
                     PrintState();
                     break;
+                case "testmode":
+                    Editor.Set(Object.FindObjectOfType<Assets._Scripts.ApplicationController>(), "_isTestMode", true);
+                    EngineHost.SceneObjects.First(o => "ButtonTestPopup" == o.name).SetActive(true);
+                    break;
                 case "platform":
                     Application.platform = Enum.Parse<RuntimePlatform>(argument);
                     break;

@@ -52,7 +52,8 @@ namespace Example.Scenes
             Add<GesturesController>(Make("GesturesController"), ("_minDelta", 20f));
             Add<FPSDisplay>(Make("FPSDisplay"));
             var tester = Make("Tester");
-            Button("ButtonTestPopup", tester.transform, Add<TestPopupController>(tester).Show);
+            // The popup cycler is shown only in test mode (the example's testmode command).
+            Button("ButtonTestPopup", tester.transform, Add<TestPopupController>(tester).Show).gameObject.SetActive(false);
             Add<TesterController>(tester);
             BuildLoadingScreen();
             Popups.Build();
