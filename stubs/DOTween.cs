@@ -7,11 +7,8 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Unset,
-        Linear,
         InQuad,
-        OutQuad,
-        InOutQuad
+        OutQuad
     }
 
     public delegate void TweenCallback();
@@ -121,17 +118,7 @@ namespace DG.Tweening
 
         private static float Eased(Ease ease, float t)
         {
-            switch (ease)
-            {
-                case Ease.Linear:
-                    return t;
-                case Ease.InQuad:
-                    return t * t;
-                case Ease.InOutQuad:
-                    return t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
-                default:
-                    return 1 - (1 - t) * (1 - t);
-            }
+            return Ease.InQuad == ease ? t * t : 1 - (1 - t) * (1 - t);
         }
     }
 

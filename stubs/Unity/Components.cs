@@ -98,7 +98,6 @@ namespace UnityEngine
         private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
 
         public void SetFloat(string propertyName, float value) { _floats[propertyName] = value; }
-        public float GetFloat(string propertyName) { return _floats.TryGetValue(propertyName, out var v) ? v : 0f; }
     }
 
     public class Renderer : Component
@@ -171,8 +170,7 @@ namespace UnityEngine
 
     public enum TextureFormat
     {
-        RGB24,
-        RGBA32
+        RGB24
     }
 
     public class Texture2D : Object
@@ -198,8 +196,7 @@ namespace UnityEngine
 
     public enum TextAnchor
     {
-        UpperLeft,
-        MiddleCenter
+        UpperLeft
     }
 
     public class GUIStyleState

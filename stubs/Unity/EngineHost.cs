@@ -581,11 +581,6 @@ namespace UnityEngine
             _invokes.RemoveAll(i => i.Owner == owner && (null == methodName || i.Method == methodName));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return _invokes.Any(i => i.Owner == owner && i.Method == methodName);
-        }
-
         private static void RunInvokes()
         {
             foreach (var entry in _invokes.Where(i => i.Due <= Time.time && i.Frame < Time.frameCount).ToList())

@@ -252,16 +252,6 @@ namespace UnityEngine
             get { return null == _parent ? this : _parent.root; }
         }
 
-        public int childCount
-        {
-            get { return Children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return Children[index];
-        }
-
         public IEnumerator GetEnumerator()
         {
             return Children.ToList().GetEnumerator();
@@ -377,32 +367,10 @@ namespace UnityEngine
             EngineHost.CancelInvoke(this, methodName);
         }
 
-        public bool IsInvoking(string methodName)
-        {
-            return EngineHost.IsInvoking(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
     {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public RequireComponent(Type type)
-        {
-        }
     }
 }

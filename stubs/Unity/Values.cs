@@ -21,8 +21,6 @@ namespace UnityEngine
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
         public static Vector3 right { get { return new Vector3(1, 0, 0); } }
-        public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-        public static Vector3 down { get { return new Vector3(0, -1, 0); } }
 
         public float magnitude
         {
@@ -131,9 +129,6 @@ namespace UnityEngine
         public static float Atan(float f) { return (float)Math.Atan(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
-        public static float Clamp01(float f) { return Math.Clamp(f, 0f, 1f); }
-        public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
     }
 
     public static class Time
@@ -141,7 +136,6 @@ namespace UnityEngine
         private static float _timeScale = 1f;
 
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
@@ -155,7 +149,6 @@ namespace UnityEngine
         internal static void Advance(float frameTime)
         {
             frameCount++;
-            unscaledDeltaTime = frameTime;
             deltaTime = frameTime * _timeScale;
             time += deltaTime;
             realtimeSinceStartup += frameTime;
@@ -165,7 +158,6 @@ namespace UnityEngine
         {
             _timeScale = 1f;
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
             time = 0f;
             realtimeSinceStartup = 0f;
             frameCount = 0;
@@ -201,11 +193,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Console.WriteLine(message);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Console.WriteLine("Warning: " + message);
         }
 
         public static void LogError(object message)
@@ -250,7 +237,7 @@ namespace UnityEngine
                             }
                             var text = Unescape(parts[2]);
                             _values[Unescape(parts[1])] = parts[0] == "i" ? int.Parse(text, CultureInfo.InvariantCulture)
-                                : parts[0] == "f" ? float.Parse(text, CultureInfo.InvariantCulture) : (object)text;
+                                : (object)text;
                         }
                     }
                 }
@@ -269,26 +256,19 @@ namespace UnityEngine
             return Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         }
 
         public static void SetInt(string key, int value) { Values[key] = value; }
-        public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value ?? string.Empty; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {
-            var lines = Values.Select(p => (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + Escape(p.Key) + "\t"
+            var lines = Values.Select(p => (p.Value is int ? "i" : "s") + "\t" + Escape(p.Key) + "\t"
                 + Escape(Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
             File.WriteAllLines(FilePath, lines);
         }
