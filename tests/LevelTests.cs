@@ -90,14 +90,14 @@ namespace Tests
         [Fact]
         public void ObstacleSoundsPlayOnSightAndOnPassOnlyWhileSoundIsOn()
         {
-            using var game = PlayerTests.Play(1, 3, userData => userData.IsSoundOn = false);
-            Assert.DoesNotContain("plays once", Output(game, "press ButtonLeft", "frames 250"));
+            using var game = PlayerTests.Play(0, 0, userData => userData.IsSoundOn = false);
+            Assert.DoesNotContain("plays once", Output(game, "press ButtonLeft", "frames 60", "press ButtonRight", "frames 250"));
 
             Game.Find<UserData>().IsSoundOn = true;
             Game.Find<GameController>().RestartLevel();
             game.Run("frames 130");
             Assert.Matches("plays once Bat\r?\n.*plays once Spider\r?\n", Output(game, "press ButtonLeft", "frames 60"));
-            Assert.Contains("plays once Fire", Output(game, "frames 100"));
+            Assert.Contains("plays once Fire", Output(game, "press ButtonRight", "frames 100"));
         }
     }
 }

@@ -246,8 +246,7 @@ namespace Tests
             game.Run("press ButtonClose");
             Assert.Equal("none", Current());
             Assert.Contains("Design premiumPopup:close:IntroScene", GameAnalytics.Events);
-            popups.ShowPopupPurchaseCoins();
-            game.Run("press ButtonCoinsPack1");
+            game.Run("press CoinsButton", "press ButtonCoinsPack1");
             Assert.Equal("none", Current());
         }
     }

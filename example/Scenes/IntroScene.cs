@@ -1,6 +1,7 @@
 using Assets._Scripts;
 using Assets._Scripts.GameServices;
 using Assets._Scripts.Pack;
+using Assets._Scripts.Popup;
 using Assets._Scripts.Util;
 using Spine.Unity;
 using UnityEngine;
@@ -11,7 +12,7 @@ namespace Example.Scenes
 {
     /// <summary>
     /// The level-select scene: a page per pack (pack 1 with 4 levels, pack 0 with 3), the
-    /// leaderboard and achievements buttons.
+    /// leaderboard and achievements buttons, the settings and coins buttons.
     /// </summary>
     public static class IntroScene
     {
@@ -26,6 +27,9 @@ namespace Example.Scenes
             Add<SkeletonGraphic>(leaderboard);
             Add<LeaderboardButton>(leaderboard);
             Button("AchievementsButton", canvas, Object.FindObjectOfType<AchievementsController>().Show);
+            var popups = Object.FindObjectOfType<PopupController>();
+            Button("SettingsButton", canvas, popups.ShowPopupSettings);
+            Button("CoinsButton", canvas, popups.ShowPopupPurchaseCoins);
         }
 
         private static PackController Page(Transform canvas, int packId, int levelCount)

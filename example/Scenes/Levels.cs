@@ -18,7 +18,7 @@ namespace Example.Scenes
         private const string Obstacle1 = "ObstaclePlayer1";
         private const string Obstacle2 = "ObstaclePlayer2";
 
-        /// <summary>Played first: a tutorial, all eight modes, a level to win or lose, a level of sounds.</summary>
+        /// <summary>Played first: a tutorial, all eight modes, a level to win or lose, a level behind the unlock key.</summary>
         public static GameObject[] Pack1()
         {
             var tutorial = Level("Pack1Level0", 8, Mode.DefaultPlayerState);
@@ -48,20 +48,21 @@ namespace Example.Scenes
             Thing(jumps, "Down", "Thorn1", Obstacle1, 25, 1);
             Exit(jumps, 35);
 
-            var sounds = Level("Pack1Level3", 10, Mode.DefaultPlayerState, downLeft: false);
-            Add<BatObstacleController>(Sprite(Thing(sounds, "Up", "Bat", Obstacle, 14, 6)));
-            Add<SpiderObstacleController>(Sprite(Thing(sounds, "Down", "Spider", Obstacle, -14, 6)));
-            var fire = Thing(sounds, "Up", "Fire", Obstacle1, 22, 1);
-            Add<FireObstacleController>(fire, ("_playerObstacle", Add<ParticleSystem>(Make("Flames", fire.transform))));
-            Exit(sounds, 32);
-            return new[] { tutorial, modes, jumps, sounds };
+            var locked = Level("Pack1Level3", 10, Mode.DefaultPlayerState, downLeft: false);
+            Exit(locked, 32);
+            return new[] { tutorial, modes, jumps, locked };
         }
 
-        /// <summary>Played second, with the modern background; its last level ends the game.</summary>
+        /// <summary>Played second, with the modern background; its first level has the obstacle sounds, its last ends the game.</summary>
         public static GameObject[] Pack0()
         {
             var first = Level("Pack0Level0", 10, Mode.DefaultPlayerState, true);
             Thing(first, "Up", "Thorn2", Obstacle2, 15, 1);
+            // The sounds: the bat and the spider overhead on sight, the fire under the switched actor 1.
+            Add<BatObstacleController>(Sprite(Thing(first, "Up", "Bat", Obstacle, 14, 6)));
+            Add<SpiderObstacleController>(Sprite(Thing(first, "Down", "Spider", Obstacle, 14, 6)));
+            var fire = Thing(first, "Down", "Fire", Obstacle1, 22, 1);
+            Add<FireObstacleController>(fire, ("_playerObstacle", Add<ParticleSystem>(Make("Flames", fire.transform))));
             Exit(first, 30);
 
             var upsideDown = Level("Pack0Level1", 10, Mode.DefaultPlayerState, true, true);
