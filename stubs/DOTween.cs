@@ -76,11 +76,18 @@ namespace DG.Tweening
             _tweens.Clear();
         }
 
-        /// <summary>Advances every running tween; a tween whose target was destroyed is dropped.</summary>
+        /// <summary>
+        /// Advances every running tween; a tween whose target was destroyed is dropped, one killed
+        /// earlier in this frame is skipped.
+        /// </summary>
         internal static void Tick(float deltaTime)
         {
             foreach (var tween in _tweens.ToList())
             {
+                if (!_tweens.Contains(tween))
+                {
+                    continue;
+                }
                 if (tween.Target is UnityEngine.Object o && o == null)
                 {
                     _tweens.Remove(tween);

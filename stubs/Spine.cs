@@ -6,8 +6,6 @@ namespace Spine
 {
     public class TrackEntry
     {
-        public string animationName;
-        public bool loop;
         public float time;
         public float lastTime;
         public float timeScale = 1f;
@@ -19,7 +17,7 @@ namespace Spine
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            var entry = new TrackEntry { animationName = animationName, loop = loop };
+            var entry = new TrackEntry();
             _tracks[trackIndex] = entry;
             return entry;
         }
@@ -37,11 +35,8 @@ namespace Spine
 
     public class Skeleton
     {
-        public string SkinName { get; private set; }
-
         public void SetSkin(string skinName)
         {
-            SkinName = skinName;
             StandIn.Log("Spine", "SetSkin " + skinName);
         }
     }

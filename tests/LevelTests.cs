@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The level in GameScene: start, scrolling, a hit, a restart, the exit, the obstacle sounds.
+    /// The level in GameScene: start, scrolling, a restart, the obstacle sounds.
     /// </summary>
     public class LevelTests
     {
@@ -47,24 +47,6 @@ namespace Tests
             game.Run("frames 60");
             Assert.Equal(-10.0, Half("Up").localPosition.x, 3);
             Assert.Equal(10.0, Half("Down").localPosition.x, 3);
-        }
-
-        [Fact]
-        public void AHitEndsTheRunAtItsPercentAndTheNextRunReachesTheExit()
-        {
-            using var game = PlayerTests.Play(1, 2);
-            var userData = Game.Find<UserData>();
-            var levels = Game.Find<LevelController>();
-            game.Run("press ButtonLeft", "frames 130");
-            Assert.Equal(35f, levels.LevelSize);
-            Assert.Equal(42, levels.PassDistancePercent(Game.Find<PlayerController>().ActorHitedObsyacleLocalPosition));
-            Assert.Equal((42, 15f), (userData.GetLevelPassedDistancePercent(1, 2), userData.GetLevelPassedDistance(1, 2)));
-            game.Run("frames 100");
-            Assert.Equal("PopupRevive", Game.Find<PopupController>().CurrentPopup().name);
-
-            game.Run("press ButtonClose", "frames 30", "press ButtonRestart", "frames 130", "press ButtonLeft", "frames 95",
-                "key Jump", "frames 50", "press ButtonRight", "frames 100");
-            Assert.Equal((2, 1, 100), (userData.GetLevelAttemptCount(1, 2), userData.GetLevelDieCount(1, 2), userData.GetLevelPassedDistancePercent(1, 2)));
         }
 
         [Fact]

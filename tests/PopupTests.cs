@@ -57,6 +57,7 @@ namespace Tests
             });
             game.Run(HitTheRock);
             Assert.Equal(("PopupRevive", "Continue? 58%"), (Current(), Texts()));
+            Assert.Equal((35f, 15f), (Game.Find<LevelController>().LevelSize, Data().GetLevelPassedDistance(1, 2)));
             Assert.Contains("Design revivePopup:show:1:2", GameAnalytics.Events);
             game.Run("press ButtonCoins");
             Assert.Equal(("PopupRevive", 5), (Current(), Data().Coins));
@@ -86,14 +87,18 @@ namespace Tests
         {
             using var game = PlayerTests.Play(1, 2);
             game.Run(HitTheRock);
-            game.Run("press ButtonVideo", "frames 4");
-            var controller = Game.Find<GameController>();
-            Assert.True(Get<bool>(controller, "_isImmortalMode"));
-            Assert.Empty(GameObject.FindGameObjectsWithTag("Actor1"));
-            game.Run("frames 170");
-            Assert.True(Get<bool>(controller, "_isImmortalMode"));
-            game.Run("frames 10");
-            Assert.False(Get<bool>(controller, "_isImmortalMode"));
+            game.Run("press ButtonVideo");
+            var shown = new List<bool>();
+            for (int frame = 0; frame < 200; frame++)
+            {
+                game.Run("frames 1");
+                shown.Add(0 < GameObject.FindGameObjectsWithTag("Actor1").Length);
+            }
+            // Hidden on and off until 3 s (180 frames) have passed, then shown for good.
+            Assert.Contains(false, shown.GetRange(3, 8));
+            Assert.Contains(false, shown.GetRange(160, 14));
+            Assert.DoesNotContain(false, shown.GetRange(190, 10));
+            // The thorn that the lower actor runs into 60 frames after the revive is ignored.
             Assert.Equal(100, Data().GetLevelPassedDistancePercent(1, 2));
         }
 

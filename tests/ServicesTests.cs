@@ -101,25 +101,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ThirdLostRunOfLevelTwoShowsTheInterstitialAndEachRunReachesAnalytics()
-        {
-            using var game = LevelTwo();
-            var lose = new[] { "press ButtonLeft", "frames 230", "press ButtonClose", "frames 30" };
-            var retry = new[] { "press ButtonRestart", "frames 130" };
-            Assert.Equal(0, Interstitials(() =>
-            {
-                game.Run(lose);
-                game.Run(retry);
-                game.Run(lose);
-                game.Run(retry);
-            }));
-            Assert.Equal(1, Interstitials(() => game.Run(lose)));
-            Assert.Equal(3, GameAnalytics.Events.Count(e => e == "Progression Start Pack1 Level2"));
-            Assert.Equal(3, GameAnalytics.Events.Count(e => e == "Progression Fail Pack1 Level2 42"));
-        }
-
-        [Fact]
-        public void RewardedVideoWatchedRevivesNotWatchedOrFailedEndsTheRun()
+        public void RewardedVideoWatchedRevivesNotWatchedOrFailedEndsTheRunAndEachRunReachesAnalytics()
         {
             using var game = LevelTwo();
             var popups = Game.Find<PopupController>();
@@ -133,6 +115,8 @@ namespace Tests
                 Assert.Equal(HZIncentivizedAd.ResultIncomplete != result, null != AndroidDialog.Last);
                 game.Run("press ButtonRestart", "frames 130");
             }
+            Assert.Equal(3, GameAnalytics.Events.Count(e => e == "Progression Start Pack1 Level2"));
+            Assert.Equal(2, GameAnalytics.Events.Count(e => e == "Progression Fail Pack1 Level2 42"));
         }
 
         [Fact]

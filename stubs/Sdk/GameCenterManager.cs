@@ -22,7 +22,7 @@ public static class GameCenterManager
         GK_AchievementTemplate achievement;
         if (!_achievements.TryGetValue(achievementId, out achievement))
         {
-            achievement = new GK_AchievementTemplate(achievementId);
+            achievement = new GK_AchievementTemplate();
             _achievements[achievementId] = achievement;
         }
         if (percent > achievement.Progress)
@@ -67,12 +67,5 @@ public static class GameCenterManager
 /// <summary>A Game Center achievement and its progress in percent.</summary>
 public class GK_AchievementTemplate
 {
-    public GK_AchievementTemplate(string id)
-    {
-        Id = id;
-    }
-
-    public string Id { get; private set; }
-
     public float Progress { get; internal set; }
 }

@@ -44,9 +44,7 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
 public enum GP_ConnectionResultCode
 {
     SUCCESS,
-    SIGN_IN_REQUIRED,
-    NETWORK_ERROR,
-    CANCELED
+    NETWORK_ERROR
 }
 
 /// <summary>Outcome of a sign-in.</summary>

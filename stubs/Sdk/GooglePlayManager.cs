@@ -130,7 +130,7 @@ public class GooglePlayManager : Singleton<GooglePlayManager>
         GPAchievement achievement;
         if (!_achievements.TryGetValue(achievementId, out achievement))
         {
-            achievement = new GPAchievement(achievementId);
+            achievement = new GPAchievement();
             _achievements[achievementId] = achievement;
         }
         return achievement;
@@ -196,13 +196,10 @@ public enum GPAchievementState
 /// <summary>A stored achievement: state, current steps and (for registered incremental ones) total steps.</summary>
 public class GPAchievement
 {
-    public GPAchievement(string id)
+    public GPAchievement()
     {
-        Id = id;
         State = GPAchievementState.STATE_REVEALED;
     }
-
-    public string Id { get; private set; }
 
     public GPAchievementState State { get; internal set; }
 

@@ -87,7 +87,6 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
     public void CreateNewSnapshot(string name, string description, Texture2D coverImage, string snapshotData, long playedTime)
     {
         GP_Snapshot snapshot = new GP_Snapshot(name, description, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
-        snapshot.stringData = snapshotData;
         Store(snapshot);
         StandIn.Log("GooglePlay", "CreateNewSnapshot " + name + " \"" + description + "\" played " + playedTime + " s");
         if (null != ActionGameSaveResult)
@@ -141,9 +140,6 @@ public class GP_Snapshot
     }
 
     public GP_SnapshotMeta meta { get; private set; }
-
-    /// <summary>The data string given to CreateNewSnapshot (null for snapshots made by the host).</summary>
-    public string stringData { get; internal set; }
 }
 
 /// <summary>Two versions of one snapshot; Resolve stores the chosen one.</summary>

@@ -171,23 +171,13 @@ namespace Heyzap
     /// <summary>Banner ads: shown or hidden.</summary>
     public static class HZBannerAd
     {
-        static HZBannerAd()
-        {
-            StandIn.Resetting += () => IsShown = false;
-        }
-
-        /// <summary>Host/test hook: whether a banner is showing.</summary>
-        public static bool IsShown { get; private set; }
-
         public static void ShowWithOptions(HZBannerShowOptions showOptions)
         {
-            IsShown = true;
             StandIn.Log("Heyzap", "Banner ShowWithOptions " + (null != showOptions ? showOptions.Position : "null"));
         }
 
         public static void Hide()
         {
-            IsShown = false;
             StandIn.Log("Heyzap", "Banner Hide");
         }
     }

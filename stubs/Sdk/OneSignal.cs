@@ -1,18 +1,10 @@
 // Stands in for the OneSignal push SDK: OneSignal.StartInit(...).EndInit().
 
-/// <summary>Push setup: StartInit returns a builder whose EndInit logs and records the app id.</summary>
+/// <summary>Push setup: StartInit returns a builder whose EndInit logs the app id.</summary>
 public static class OneSignal
 {
     /// <summary>Called when a notification is opened (this stand-in never receives one).</summary>
     public delegate void NotificationOpened(string message);
-
-    static OneSignal()
-    {
-        StandIn.Resetting += () => InitializedAppId = null;
-    }
-
-    /// <summary>Host/test hook: the app id of the last EndInit, or null.</summary>
-    public static string InitializedAppId { get; private set; }
 
     public static Builder StartInit(string appId, NotificationOpened notificationOpenedHandler)
     {
@@ -33,7 +25,6 @@ public static class OneSignal
 
         public void EndInit()
         {
-            InitializedAppId = _appId;
             StandIn.Log("OneSignal", "Init " + _appId + (null != _handler ? " with" : " without") + " a notification handler");
         }
     }

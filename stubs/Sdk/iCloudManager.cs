@@ -25,20 +25,6 @@ public class iCloudManager : ISN_Singleton<iCloudManager>
         };
     }
 
-    /// <summary>
-    /// Host/test hook: another device changes a key; stores the value and raises
-    /// OnStoreDidChangeExternally with it.
-    /// </summary>
-    public static void ChangeExternally(string key, string value)
-    {
-        _store[key] = value;
-        StandIn.Log("iCloud", "changed externally: " + key + " = \"" + value + "\"");
-        if (null != OnStoreDidChangeExternally)
-        {
-            OnStoreDidChangeExternally(new List<iCloudData> { new iCloudData(key, value) });
-        }
-    }
-
     /// <summary>Host/test hook: the stored value of a key, or null.</summary>
     public static string GetStoredString(string key)
     {

@@ -10,11 +10,8 @@ namespace UnityEngine
         [SerializeField] public AudioClip clip;
         [SerializeField] public bool loop;
 
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
             StandIn.Log("Audio", name + " plays " + (null != clip ? clip.name : "nothing") + (loop ? " (loop)" : string.Empty));
         }
 
@@ -25,7 +22,6 @@ namespace UnityEngine
 
         public void Stop()
         {
-            isPlaying = false;
             StandIn.Log("Audio", name + " stops");
         }
     }

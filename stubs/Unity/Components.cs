@@ -5,8 +5,6 @@ namespace UnityEngine
     public enum KeyCode
     {
         None,
-        Space,
-        Escape,
         UpArrow,
         DownArrow,
         RightArrow,
@@ -26,7 +24,6 @@ namespace UnityEngine
     {
         public TouchPhase phase;
         public Vector2 position;
-        public int fingerId;
     }
 
     /// <summary>Input that the host sets for the next frame; it lasts that one frame.</summary>
@@ -34,14 +31,12 @@ namespace UnityEngine
     {
         private static readonly HashSet<string> _nextButtons = new HashSet<string>();
         private static readonly HashSet<KeyCode> _nextKeysUp = new HashSet<KeyCode>();
-        private static readonly List<Touch> _nextTouches = new List<Touch>();
         private static HashSet<string> _buttons = new HashSet<string>();
         private static HashSet<KeyCode> _keysUp = new HashSet<KeyCode>();
-        private static List<Touch> _touches = new List<Touch>();
+        private static readonly List<Touch> _touches = new List<Touch>();
 
         public static void PressButton(string buttonName) { _nextButtons.Add(buttonName); }
         public static void ReleaseKey(KeyCode key) { _nextKeysUp.Add(key); }
-        public static void AddTouch(Touch touch) { _nextTouches.Add(touch); }
 
         public static bool GetButtonDown(string buttonName) { return _buttons.Contains(buttonName); }
         public static bool GetKeyUp(KeyCode key) { return _keysUp.Contains(key); }
@@ -52,17 +47,14 @@ namespace UnityEngine
         {
             _buttons = new HashSet<string>(_nextButtons);
             _keysUp = new HashSet<KeyCode>(_nextKeysUp);
-            _touches = new List<Touch>(_nextTouches);
             _nextButtons.Clear();
             _nextKeysUp.Clear();
-            _nextTouches.Clear();
         }
 
         internal static void EndFrame()
         {
             _buttons.Clear();
             _keysUp.Clear();
-            _touches.Clear();
         }
     }
 
@@ -104,7 +96,6 @@ namespace UnityEngine
     {
         private Material _material;
 
-        [SerializeField] public bool enabled = true;
         /// <summary>World size of what it draws at scale 1, for OnBecameVisible.</summary>
         [SerializeField] public Vector2 size = new Vector2(1, 1);
 
@@ -117,7 +108,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        [SerializeField] public Color color = Color.white;
     }
 
     public class MeshRenderer : Renderer
@@ -130,7 +120,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        [SerializeField] public bool isTrigger = true;
         [SerializeField] public Vector2 offset;
         [SerializeField] public Vector2 size = new Vector2(1, 1);
 
@@ -162,10 +151,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        [SerializeField] public bool isPlaying;
-
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 
     public enum TextureFormat

@@ -486,11 +486,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            _coroutines.RemoveAll(c => c.Owner == owner);
-        }
-
         /// <summary>Runs a coroutine until its next yield and records what it waits for.</summary>
         private static void Advance(Coroutine co)
         {
@@ -648,7 +643,7 @@ namespace UnityEngine
             }
             foreach (var r in FindAll<Renderer>().ToList())
             {
-                bool seen = r.enabled && camera.Sees(r);
+                bool seen = camera.Sees(r);
                 if (seen && _visible.Add(r))
                 {
                     foreach (var b in r.gameObject.Components.OfType<MonoBehaviour>().ToList())

@@ -346,11 +346,6 @@ namespace UnityEngine
             return EngineHost.StartCoroutine(this, routine);
         }
 
-        public void StopAllCoroutines()
-        {
-            EngineHost.StopCoroutines(this);
-        }
-
         /// <summary>Calls the named method after delay seconds of scaled time, even on an inactive object.</summary>
         public void Invoke(string methodName, float time)
         {

@@ -12,11 +12,19 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
         public void RemoveAllListeners() { _listeners.Clear(); }
 
+        /// <summary>Calls the listeners in order; an exception stops the call and is logged, as Unity logs a click's.</summary>
         public void Invoke()
         {
-            foreach (var listener in _listeners.ToList())
+            try
             {
-                listener();
+                foreach (var listener in _listeners.ToList())
+                {
+                    listener();
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
             }
         }
     }
@@ -77,11 +85,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             return EngineHost.LoadSceneAsync(sceneName);
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            EngineHost.LoadScene(sceneName);
         }
 
         public static Scene GetActiveScene()

@@ -123,8 +123,6 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
-
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Atan(float f) { return (float)Math.Atan(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
@@ -172,14 +170,8 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor,
-        OSXPlayer,
-        WindowsPlayer,
-        WindowsEditor,
         IPhonePlayer,
-        Android,
-        LinuxPlayer,
-        tvOS
+        Android
     }
 
     public static class Application
