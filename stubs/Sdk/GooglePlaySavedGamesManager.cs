@@ -1,11 +1,14 @@
 // Stands in for the Google Play plugin's saved games: GooglePlaySavedGamesManager and the GP_Snapshot* types.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using SA.Pattern;
 using UnityEngine;
 
 /// <summary>
-/// Keeps snapshots by name (title, description, timestamp). A load lists them and then raises any
+/// Keeps snapshots by name (title, description, timestamp), as the server would across starts: in
+/// the file named by the environment variable GOOGLEPLAY_SAVES (one line each: timestamp, title and
+/// description, tab-separated), else in memory only. A load lists them and then raises any
 /// conflicts the host queued.
 /// </summary>
 public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager>
@@ -18,6 +21,25 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
     private readonly List<GP_Snapshot> _snapshots = new List<GP_Snapshot>();
     private readonly List<GP_SnapshotConflict> _pendingConflicts = new List<GP_SnapshotConflict>();
     private readonly List<GP_SnapshotMeta> _availableGameSaves = new List<GP_SnapshotMeta>();
+
+    /// <summary>The saves file, or null to keep the snapshots in memory only.</summary>
+    private static string FilePath
+    {
+        get { return Environment.GetEnvironmentVariable("GOOGLEPLAY_SAVES"); }
+    }
+
+    /// <summary>Reads the snapshots that the saves file holds.</summary>
+    public GooglePlaySavedGamesManager()
+    {
+        if (null != FilePath && File.Exists(FilePath))
+        {
+            foreach (string line in File.ReadAllLines(FilePath))
+            {
+                string[] parts = line.Split('\t', 3);
+                _snapshots.Add(new GP_Snapshot(parts[1], parts[2], long.Parse(parts[0])));
+            }
+        }
+    }
 
     static GooglePlaySavedGamesManager()
     {
@@ -34,12 +56,6 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
     public List<GP_SnapshotMeta> AvailableGameSaves
     {
         get { return _availableGameSaves; }
-    }
-
-    /// <summary>Host/test hook: the stored snapshots, as the server holds them now.</summary>
-    public IReadOnlyList<GP_Snapshot> StoredSnapshots
-    {
-        get { return _snapshots; }
     }
 
     /// <summary>
@@ -99,6 +115,7 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
     public void DeleteSpanshotByName(string name)
     {
         int removed = _snapshots.RemoveAll(s => s.meta.Title == name);
+        Write();
         StandIn.Log("GooglePlay", "DeleteSpanshotByName " + name + (0 < removed ? string.Empty : " (none stored)"));
         if (null != ActionGameSaveRemoved)
         {
@@ -111,6 +128,16 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
     {
         _snapshots.RemoveAll(s => s.meta.Title == snapshot.meta.Title);
         _snapshots.Add(snapshot);
+        Write();
+    }
+
+    /// <summary>Writes the snapshots to the saves file, when there is one.</summary>
+    private void Write()
+    {
+        if (null != FilePath)
+        {
+            File.WriteAllLines(FilePath, _snapshots.ConvertAll(s => s.meta.LastModifiedTimestamp + "\t" + s.meta.Title + "\t" + s.meta.Description));
+        }
     }
 }
 
