@@ -1,6 +1,7 @@
 using Assets._Scripts;
 using Assets._Scripts.Data;
 using Assets._Scripts.Level;
+using Assets._Scripts.Player.Actor;
 using Assets._Scripts.Popup;
 using Assets._Scripts.Tester;
 using GameAnalyticsSDK;
@@ -57,6 +58,7 @@ namespace Tests
             });
             game.Run(HitTheRock);
             Assert.Equal(("PopupRevive", "Continue? 58%"), (Current(), Texts()));
+            Assert.All(UnityEngine.Object.FindObjectsOfType<ActorAnimationController>(), a => Assert.Equal(Vector3.zero, a.DissolveParticle.transform.localPosition));
             Assert.Equal((35f, 15f), (Game.Find<LevelController>().LevelSize, Data().GetLevelPassedDistance(1, 2)));
             Assert.Contains("Design revivePopup:show:1:2", GameAnalytics.Events);
             game.Run("press ButtonCoins");

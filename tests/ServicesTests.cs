@@ -17,7 +17,7 @@ namespace Tests
     /// </summary>
     public class ServicesTests
     {
-        private static string Output(Action action)
+        internal static string Output(Action action)
         {
             var previous = Console.Out;
             var output = new StringWriter();
@@ -148,7 +148,7 @@ namespace Tests
             Game.Find<UserData>().IncreaseJumpCount(37);
             Assert.Equal(100f, GameCenterManager.GetAchievement(achievementIds[0]).Progress);
             Assert.Equal(12.34, GameCenterManager.GetBestScore(leaderboardIds[0]));
-            Assert.Equal(18f, GameCenterManager.GetAchievement(new AchievementsId().Jump200).Progress);
+            Assert.Equal(18.5f, GameCenterManager.GetAchievement(new AchievementsId().Jump200).Progress);
         }
 
         [Fact]

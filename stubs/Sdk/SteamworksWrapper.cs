@@ -51,13 +51,14 @@ public class SteamworksWrapper : MonoBehaviour
         StandIn.Log("Steam", "SetInt " + name + " = " + value + (storeStats ? " (stored)" : string.Empty));
     }
 
-    /// <summary>The file's bytes, or an empty array when there is no such file.</summary>
+    /// <summary>The file's bytes, or null when there is no such file.</summary>
     public byte[] ReadFile(string fileName)
     {
         byte[] data;
         if (!_files.TryGetValue(fileName, out data))
         {
-            data = new byte[0];
+            StandIn.Log("Steam", "ReadFile " + fileName + " -> no file");
+            return null;
         }
         StandIn.Log("Steam", "ReadFile " + fileName + " -> " + data.Length + " bytes");
         return (byte[]) data.Clone();

@@ -33,6 +33,20 @@ public class iCloudManager : ISN_Singleton<iCloudManager>
         return value;
     }
 
+    /// <summary>
+    /// Host/test hook: another device changes a key; stores the value and raises
+    /// OnStoreDidChangeExternally with it.
+    /// </summary>
+    public static void ChangeExternally(string key, string value)
+    {
+        _store[key] = value;
+        StandIn.Log("iCloud", "changed externally: " + key + " = \"" + value + "\"");
+        if (null != OnStoreDidChangeExternally)
+        {
+            OnStoreDidChangeExternally(new List<iCloudData> { new iCloudData(key, value) });
+        }
+    }
+
     /// <summary>Raises OnCloudInitAction with a succeeded result.</summary>
     public void init()
     {

@@ -126,6 +126,7 @@ namespace UnityEngine
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Atan(float f) { return (float)Math.Atan(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
+        public static float Min(float a, float b) { return Math.Min(a, b); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
     }
 
@@ -171,7 +172,8 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         IPhonePlayer,
-        Android
+        Android,
+        tvOS
     }
 
     public static class Application

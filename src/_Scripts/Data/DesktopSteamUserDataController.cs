@@ -20,7 +20,8 @@ public class DesktopSteamUserDataController : UserDataController
 
     public override void Init()
     {
-        // Without a SteamworksWrapper in the scene this returns early and the field stays null.
+        // Without a SteamworksWrapper in the scene this returns early and the field stays null, so
+        // saves then skip the Steam file.
         _steamworks = Object.FindObjectOfType<SteamworksWrapper>();
         if (null == _steamworks)
         {
@@ -37,10 +38,11 @@ public class DesktopSteamUserDataController : UserDataController
         _steamworks.StatsReceivedListener -= SteamStatesRecievedListener;
 
         var progressByte = _steamworks.ReadFile(Parallalyzed);
-        _controllers.ChangeText("progressByte: " + progressByte.Length);
-        Debug.Log("progressByte ************************: " + progressByte.Length);
+        var length = null == progressByte ? 0 : progressByte.Length;
+        _controllers.ChangeText("progressByte: " + length);
+        Debug.Log("progressByte ************************: " + length);
 
-        // An empty file means there is no cloud save, and local progress is left as it is.
+        // A missing or empty file means there is no cloud save, and local progress is left as it is.
         if (progressByte == null || 0 == progressByte.Length)
         {
             return;
@@ -61,7 +63,7 @@ public class DesktopSteamUserDataController : UserDataController
 
     private void SaveStringInFile()
     {
-        if (null == _packProgressionList)
+        if (null == _packProgressionList || null == _steamworks)
         {
             return;
         }

@@ -60,6 +60,11 @@ public class DesktopUserDataController : UserDataController
 
     private void SaveLastUnlockLevelId()
     {
+        // Without a SteamworksWrapper in the scene only the local save runs.
+        if (null == _steamworks)
+        {
+            return;
+        }
         var LocalLatUnlockLevelId = GetLastUnlockLevelId(LastPlayedPackId);
         var hasSteamStorage = _steamworks.GetInt(LastUnlockLevelId, 0);
         // Only raises the Steam value, so a lower local value never replaces a higher stored one.

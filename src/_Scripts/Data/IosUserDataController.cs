@@ -14,7 +14,8 @@ public class IosUserDataController : UserDataController
     }
 
     /// <summary>
-    /// Overrides Coins with a plain auto-property, so its value lives only in memory.
+    /// Overrides Coins with a plain auto-property; the base restores it from PlayerPrefs, and Save
+    /// writes it back.
     /// </summary>
     public override int Coins { get; protected set; }
 
@@ -37,9 +38,11 @@ public class IosUserDataController : UserDataController
         MergeDeserializePackProgressionByList(_controllers.ICloudSave.PackProgressionStringList);
     }
 
+    /// <summary>
+    /// Stays subscribed, so every external change of the cloud store is merged.
+    /// </summary>
     private void ICloudGameSaveConflictLoadedListener()
     {
-        _controllers.ICloudSave.GameSaveConflictLoadedAction -= ICloudGameSaveConflictLoadedListener;
         MergeDeserializePackProgressionByList(_controllers.ICloudSave.ConflictedPackProgressionStringList);
     }
 

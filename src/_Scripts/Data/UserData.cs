@@ -137,8 +137,19 @@ public class UserData : MonoBehaviour
         // The GeneralController must already be in the scene when Awake runs; it is passed to the
         // platform controller.
         _controllers = FindObjectOfType<GeneralController>();
-        // Always builds the Android controller, whatever the platform.
-        _userDataController = new AndroidUserDataController(_controllers);
+        // Builds the platform's controller; the Android one on every other platform.
+        switch (Application.platform)
+        {
+            case RuntimePlatform.IPhonePlayer:
+                _userDataController = new IosUserDataController(_controllers);
+                break;
+            case RuntimePlatform.tvOS:
+                _userDataController = new TvOsUserDataController(_controllers);
+                break;
+            default:
+                _userDataController = new AndroidUserDataController(_controllers);
+                break;
+        }
     }
 
     private void Start()

@@ -73,8 +73,8 @@ public abstract class UserDataController
     #endregion
 
     /// <summary>
-    /// Reads the saved values into the base fields; the overrides that keep theirs in memory are
-    /// left as they are.
+    /// Reads the saved values into the base fields, and the coins through their property, so an
+    /// override that holds them in memory starts from the saved amount.
     /// </summary>
     private void Restore()
     {
@@ -91,7 +91,7 @@ public abstract class UserDataController
         _isNewIslandPopupShown = 1 == PlayerPrefs.GetInt("IsNewIslandPopupShown", 0);
         _isFreeReviveShown = 1 == PlayerPrefs.GetInt("IsFreeReviveShown", 0);
         _popupTutorialHedgehogShownCount = PlayerPrefs.GetInt("PopupTutorialHedgehogShownCount", 0);
-        _coins = PlayerPrefs.GetInt("Coins", 0);
+        Coins = PlayerPrefs.GetInt("Coins", 0);
         _dieCount = PlayerPrefs.GetInt("DieCount", 0);
         _jumpCount = PlayerPrefs.GetInt("JumpCount", 0);
         _switchCount = PlayerPrefs.GetInt("SwitchCount", 0);

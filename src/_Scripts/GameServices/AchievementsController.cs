@@ -132,10 +132,9 @@ namespace Assets._Scripts.GameServices
             switch (Application.platform)
             {
                 case RuntimePlatform.IPhonePlayer:
-                    // Integer division truncates before the float conversion, e.g. count 37 of 100
-                    // gives 37, count 1 of 250 gives 0, and 249 of 250 gives 99. An unlockedCount
-                    // of 0 throws.
-                    float progress = (count * 100) / unlockedCount;
+                    // A float percentage, e.g. count 1 of 250 gives 0.4, capped at 100 once the
+                    // count passes unlockedCount.
+                    float progress = Mathf.Min(count * 100f / unlockedCount, 100f);
                     GameCenterManager.SubmitAchievement(progress, achievementId, true);
                     break;
                 case RuntimePlatform.Android:

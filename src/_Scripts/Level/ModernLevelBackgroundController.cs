@@ -61,16 +61,16 @@ namespace Assets._Scripts.Level
         /// </summary>
         private void Awake()
         {
-            _originUpPosition0 = _upBg0.transform.position;
-            _originUpPosition1 = _upBg1.transform.position;
-            _originUpPosition2 = _upBg2.transform.position;
-            _originUpPosition3 = _upBg3.transform.position;
-            _originUpPosition4 = _upBg4.transform.position;
-            _originDownPosition0 = _downBg0.transform.position;
-            _originDownPosition1 = _downBg1.transform.position;
-            _originDownPosition2 = _downBg2.transform.position;
-            _originDownPosition3 = _downBg3.transform.position;
-            _originDownPosition4 = _downBg4.transform.position;
+            _originUpPosition0 = _upBg0.transform.localPosition;
+            _originUpPosition1 = _upBg1.transform.localPosition;
+            _originUpPosition2 = _upBg2.transform.localPosition;
+            _originUpPosition3 = _upBg3.transform.localPosition;
+            _originUpPosition4 = _upBg4.transform.localPosition;
+            _originDownPosition0 = _downBg0.transform.localPosition;
+            _originDownPosition1 = _downBg1.transform.localPosition;
+            _originDownPosition2 = _downBg2.transform.localPosition;
+            _originDownPosition3 = _downBg3.transform.localPosition;
+            _originDownPosition4 = _downBg4.transform.localPosition;
         }
 
         /// <summary>

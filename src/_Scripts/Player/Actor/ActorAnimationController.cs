@@ -168,7 +168,7 @@ namespace Assets._Scripts.Player.Actor
 
 		    // The start position is saved so the particle can be put back after it drifts down to
 		    // local y = -0.5, ready for the next dissolve.
-		    var startPosition = DissolveParticle.transform.position;
+		    var startPosition = DissolveParticle.transform.localPosition;
 		    DissolveParticle.transform.DOLocalMoveY(-.5f, duration).OnComplete(() =>
 		    {
 		        DissolveParticle.transform.localPosition = startPosition;
