@@ -21,18 +21,7 @@ namespace Tests
 
         private static string Output(Game game, params string[] commands)
         {
-            var previous = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try
-            {
-                game.Run(commands);
-            }
-            finally
-            {
-                Console.SetOut(previous);
-            }
-            return output.ToString();
+            return ServicesTests.Output(() => game.Run(commands));
         }
 
         [Fact]
