@@ -94,8 +94,7 @@ namespace Assets._Scripts
 
             _popupController = FindObjectOfType<PopupController>();
             _popupController.GameController = this;
-            var analyticsController = FindObjectOfType<AnalyticsController>();
-            analyticsController.GameController = this;
+            _analyticsController.GameController = this;
         }
 
         private IEnumerator Start()
@@ -341,9 +340,7 @@ namespace Assets._Scripts
         {
             // -1 marks that there is no next level, because the current one is the last of its
             // pack.
-            var newLevel = (!_userData.IsLastLevel(PackId(), LevelId()) ? LevelId() + 1 : -1);
-
-            return newLevel;
+            return !_userData.IsLastLevel(PackId(), LevelId()) ? LevelId() + 1 : -1;
         }
 
         public void ImmortalButtonPressHandler()

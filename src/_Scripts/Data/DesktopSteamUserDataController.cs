@@ -56,9 +56,7 @@ public class DesktopSteamUserDataController : UserDataController
         }
         _controllers.ChangeText("progressString.Equals()");
         // The merge takes a list, so the one file string goes in as a single entry.
-        var list = new List<string>();
-        list.Add(progressString);
-        MergeDeserializePackProgressionByList(list);
+        MergeDeserializePackProgressionByList(new List<string> { progressString });
     }
 
     private void SaveStringInFile()
@@ -68,7 +66,6 @@ public class DesktopSteamUserDataController : UserDataController
             return;
         }
         string data = SerializePackProgression();
-        char[] partString = data.ToCharArray();
         byte[] dataByte = Encoding.UTF8.GetBytes(data);
         bool isSave = _steamworks.SaveFile(Parallalyzed, dataByte);
         _controllers.ChangeText("IsSave: " + isSave);

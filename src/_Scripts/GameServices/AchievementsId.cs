@@ -113,7 +113,7 @@ namespace Assets._Scripts.GameServices
         {
             // Order matters: the index into this array is levelId minus 2, as
             // AchievementsController expects.
-            string[] levelAchievements = {
+            CompleteLevelList = new[] {
                 CompleteLevel1,
                 CompleteLevel2,
                 CompleteLevel3,
@@ -129,8 +129,6 @@ namespace Assets._Scripts.GameServices
                 CompleteLevel13,
                 CompleteLevel14
             };
-
-            CompleteLevelList = levelAchievements;
         }
     }
 }

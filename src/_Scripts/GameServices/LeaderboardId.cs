@@ -75,7 +75,7 @@ namespace Assets._Scripts.GameServices
         {
             // Keep this array in level order, since LeaderboardController indexes it by levelId
             // minus 2.
-            string[] completeAchievements = {
+            CompleteLevelList = new[] {
                 CompleteLevel1,
                 CompleteLevel2,
                 CompleteLevel3,
@@ -91,8 +91,6 @@ namespace Assets._Scripts.GameServices
                 CompleteLevel13,
                 CompleteLevel14
             };
-
-            CompleteLevelList = completeAchievements;
         }
     }
 }

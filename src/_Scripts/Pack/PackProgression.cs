@@ -39,8 +39,7 @@ namespace Assets._Scripts.Pack
             LevelProgressionList = new List<LevelProgression>(LevelCount);
             for (int i = 0; i < LevelCount; i++)
             {
-                var level = CreateLevelProgression(i);
-                LevelProgressionList.Insert(i, level);
+                LevelProgressionList.Insert(i, CreateLevelProgression(i));
             }
         }
 
@@ -55,8 +54,7 @@ namespace Assets._Scripts.Pack
                 LevelCount = levelCount;
                 for (int i = LevelProgressionList.Count; i < LevelCount; i++)
                 {
-                    var level = CreateLevelProgression(i);
-                    LevelProgressionList.Add(level);
+                    LevelProgressionList.Add(CreateLevelProgression(i));
                 }
             }
         }
@@ -73,14 +71,12 @@ namespace Assets._Scripts.Pack
 
         public void IncrementLevelAttemptCount(int levelId)
         {
-            var currentLevel = GetLevelProgression(levelId);
-            currentLevel.AttemptCount++;
+            GetLevelProgression(levelId).AttemptCount++;
         }
 
         public void IncrementLevelDieCount(int levelId)
         {
-            var currentLevel = GetLevelProgression(levelId);
-            currentLevel.DieCount++;
+            GetLevelProgression(levelId).DieCount++;
         }
 
 
@@ -141,8 +137,7 @@ namespace Assets._Scripts.Pack
 
         public float GetLevelPassedDistance(int levelId)
         {
-            var currentLevel = GetLevelProgression(levelId);
-            return currentLevel.PassedDistance;
+            return GetLevelProgression(levelId).PassedDistance;
         }
 
         public bool IsLastLevel()
@@ -163,8 +158,7 @@ namespace Assets._Scripts.Pack
 
         public int GetLevelAttemptCount(int levelId)
         {
-            var currentLevel = GetLevelProgression(levelId);
-            return currentLevel.AttemptCount;
+            return GetLevelProgression(levelId).AttemptCount;
         }
 
         public int GetLevelDieCount()
@@ -174,8 +168,7 @@ namespace Assets._Scripts.Pack
 
         public int GetLevelDieCount(int levelId)
         {
-            var currentLevel = GetLevelProgression(levelId);
-            return currentLevel.DieCount;
+            return GetLevelProgression(levelId).DieCount;
         }
 
         public int GetLevelPassedDistancePercent()
@@ -185,20 +178,17 @@ namespace Assets._Scripts.Pack
 
         public int GetLevelPassedDistancePercent(int levelId)
         {
-            var currentLevel = GetLevelProgression(levelId);
-            return currentLevel.PassedDistancePercent;
+            return GetLevelProgression(levelId).PassedDistancePercent;
         }
 
         public bool IsLevelPassed(int levelId)
         {
-            var currentLevel = GetLevelProgression(levelId);
-            return 100.Equals(currentLevel.PassedDistancePercent);
+            return 100.Equals(GetLevelProgression(levelId).PassedDistancePercent);
         }
 
         public bool IsLevelUnlocked(int levelId)
         {
-            var currentLevel = GetLevelProgression(levelId);
-            return currentLevel.IsUnlocked;
+            return GetLevelProgression(levelId).IsUnlocked;
         }
 
         /// <summary>
@@ -206,8 +196,7 @@ namespace Assets._Scripts.Pack
         /// </summary>
         public void SetLevelUnlocked(int levelId)
         {
-            var currentLevel = GetLevelProgression(levelId);
-            currentLevel.IsUnlocked = true;
+            GetLevelProgression(levelId).IsUnlocked = true;
             if (levelId > LastUnlockedLevelId)
             {
                 LastUnlockedLevelId = levelId;
@@ -216,7 +205,7 @@ namespace Assets._Scripts.Pack
 
         private LevelProgression CreateLevelProgression(int levelId)
         {
-            var level = new LevelProgression()
+            return new LevelProgression()
             {
                 Id = levelId,
                 AttemptCount = 0,
@@ -224,7 +213,6 @@ namespace Assets._Scripts.Pack
                 PassedDistancePercent = 0,
                 IsUnlocked = (levelId <= LastUnlockedLevelId),
             };
-            return level;
         }
 
         /// <summary>

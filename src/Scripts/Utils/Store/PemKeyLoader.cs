@@ -122,7 +122,7 @@ namespace Assets.Scripts.Utils.Store
 
                 if (reader.ReadByte() != 0x02)          //expect an Integer for the exponent data
                     return null;
-                int expbytes = (int)reader.ReadByte();  // should only need one byte for actual exponent data (for all useful values)
+                int expbytes = reader.ReadByte();  // should only need one byte for actual exponent data (for all useful values)
                 byte[] exponent = reader.ReadBytes(expbytes);
 
                 // ------- create RSACryptoServiceProvider instance and initialize with public key -----
