@@ -65,12 +65,12 @@ public class DesktopUserDataController : UserDataController
         {
             return;
         }
-        var LocalLatUnlockLevelId = GetLastUnlockLevelId(LastPlayedPackId);
-        var hasSteamStorage = _steamworks.GetInt(LastUnlockLevelId, 0);
+        var lastUnlockLevelId = GetLastUnlockLevelId(LastPlayedPackId);
+        var steamUnlockLevelId = _steamworks.GetInt(LastUnlockLevelId, 0);
         // Only raises the Steam value, so a lower local value never replaces a higher stored one.
-        if (LocalLatUnlockLevelId > hasSteamStorage)
+        if (lastUnlockLevelId > steamUnlockLevelId)
         {
-            _steamworks.SetInt(LastUnlockLevelId, LocalLatUnlockLevelId, true);
+            _steamworks.SetInt(LastUnlockLevelId, lastUnlockLevelId, true);
         }
     }
 }

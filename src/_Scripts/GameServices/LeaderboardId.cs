@@ -12,7 +12,7 @@ namespace Assets._Scripts.GameServices
             // Only the Android ids are set, because InitIOS is not called from the shown code; the
             // list must be built after them.
             InitAndroid();
-            InitLevelCompleteAchievementList();
+            InitLevelCompleteLeaderboardList();
         }
 
         public string CompleteLevel1 { get; private set; }
@@ -71,7 +71,7 @@ namespace Assets._Scripts.GameServices
             CompleteLevel14 = "com.miridex.parallyzed.leaderboard.level14";
         }
 
-        private void InitLevelCompleteAchievementList()
+        private void InitLevelCompleteLeaderboardList()
         {
             // Keep this array in level order, since LeaderboardController indexes it by levelId
             // minus 2.
