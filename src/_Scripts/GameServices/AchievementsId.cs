@@ -10,8 +10,8 @@ namespace Assets._Scripts.GameServices
     {
         public AchievementsId()
         {
-            // Only the Android ids are loaded here; InitIOS is never called from the shown code,
-            // so iPhone uses these same strings.
+            // Only the Android ids are loaded here; InitIOS is never called, so iPhone uses these
+            // same strings.
             InitAndroid();
             // Must follow the id setup, because the array copies the current string values; ids
             // assigned later do not reach the list.
@@ -45,8 +45,7 @@ namespace Assets._Scripts.GameServices
         public string[] CompleteLevelList { get; private set; }
 
         /// <summary>
-        /// These values look like placeholders for the real Google Play ids that get substituted at
-        /// build time.
+        /// Placeholders for the real Google Play ids.
         /// </summary>
         private void InitAndroid()
         {

@@ -9,8 +9,8 @@ namespace Assets._Scripts.GameServices
     {
         public LeaderboardId()
         {
-            // Only the Android ids are set, because InitIOS is not called from the shown code; the
-            // list must be built after them.
+            // Only the Android ids are set, because InitIOS is not called; the list must be built
+            // after them.
             InitAndroid();
             InitLevelCompleteLeaderboardList();
         }
